@@ -25,8 +25,15 @@ namespace ud_MenuHTML
         {
         }
 
+        /// <summary>
+        /// Throws ArgumentException when settings is null.
+        /// </summary>
         public MenuHTMLConfiguration(Hashtable settings)
         {
+            if (settings == null)
+            {
+                throw new ArgumentException("must pass in a hashtable of settings");
+            }
             _settings = settings;
             LoadSettings();
 
@@ -63,6 +70,14 @@ namespace ud_MenuHTML
             get { return _useartisteer; }
         }
         public bool UseMouseOut
+        {
+            get { return _useMouseOut; }
+        }
+
+        /// <summary>
+        /// A read-only alias of UseMouseOut.
+        /// </summary>
+        public bool UseMouseOutMenu
         {
             get { return _useMouseOut; }
         }
