@@ -177,9 +177,9 @@ namespace ud_MenuHTML
         {
             List<tbl_MenuHTML> li = repository.GetAll(moduleId);
             gvItems.DataSource = li;
-            gvItems.DataBind();
             // Paging is switched on only when there are more than 10 entries.
             gvItems.AllowPaging = (li.Count > 10);
+            gvItems.DataBind();
         }
 
         private void BindParent()
