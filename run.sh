@@ -3,7 +3,8 @@
 #   build: builds the module and the host stand-in into out/bin.
 #   start: builds, lays the site out in out/site (keeping its database) and serves it on
 #          127.0.0.1:$PORT (8080) through fastcgi-mono-server4 ($FASTCGI_PORT, 9000) and nginx.
-#   test:  the same on a fresh site and database in out/test-site, then the tests in tests/.
+#   test:  builds, serves a fresh site and database from out/test-site, runs the tests in tests/
+#          against it and stops the servers.
 set -euo pipefail
 cd "$(dirname "$0")"
 OUT="$PWD/out"
@@ -83,7 +84,8 @@ case "${1:-build}" in
         rm -rf "$OUT/test-site"
         layout "$OUT/test-site"
         serve "$OUT/test-site"
-        echo "serving on 127.0.0.1:$PORT" ;;
+        MENUHTML_URL="http://127.0.0.1:$PORT" MENUHTML_DB="$OUT/test-site/App_Data/site.db" \
+            dotnet test tests/MenuHTML.Tests.csproj -nologo ;;
     *)
         echo "usage: bash run.sh build|start|test" >&2; exit 2 ;;
 esac
