@@ -54,20 +54,41 @@ public class MenuHTMLTests
     {
         Settings(20, ("UseMenuContextSetting", "true"));
         string link = Site.ModulePage(20);
-        Site.Sql("INSERT INTO tbl_MenuHTML VALUES "
-            + $"('a0000000-0000-0000-0000-000000000020', 20, 'RootA', '/ra', '_self', '{Site.Root}', 1, '', 0, '2026-01-01'),"
-            + $"('a0000000-0000-0000-0000-000000000021', 20, 'RootB', '/rb', '_self', '{Site.Root}', 2, '', 0, '2026-01-01'),"
-            + $"('b0000000-0000-0000-0000-000000000020', 20, 'Child', '{link}', '_self', 'a0000000-0000-0000-0000-000000000020', 1, '', 0, '2026-01-01'),"
-            + "('c0000000-0000-0000-0000-000000000020', 20, 'Leaf', '/leaf', '_self', 'b0000000-0000-0000-0000-000000000020', 1, '', 0, '2026-01-01')");
+        Site.Entry("a0000000-0000-0000-0000-000000000020", 20, "RootA", "/ra", Site.Root, 1);
+        Site.Entry("a0000000-0000-0000-0000-000000000021", 20, "RootB", "/rb", Site.Root, 2);
+        Site.Entry("b0000000-0000-0000-0000-000000000020", 20, "Child", link, "a0000000-0000-0000-0000-000000000020", 1);
+        Site.Entry("c0000000-0000-0000-0000-000000000020", 20, "Leaf", "/leaf", "b0000000-0000-0000-0000-000000000020", 1);
 
         string html = await new Site().Get(link);
 
         Assert.Contains("<li class='event menu-item'><a href='/ra'  class='current'>", html);
         Assert.Matches("RootA</span>.*<ul class='sub-menu sub-menu-level2 clearfix'><li><a class='clearfix' href='"
-            + link.Replace("?", "\\?").Replace("&", "&amp;") + "'  class='current'>.*Child</span>.*<ul class='sub-menu2'><li>.*Leaf</span>.*"
+            + Regex.Escape(link.Replace("&", "&amp;")) + "'  class='current'>.*Child</span>.*<ul class='sub-menu2'><li>.*Leaf</span>.*"
             + "<li class='odd menu-item'><a href='/rb' >.*RootB</span><span class='r'></span></a></li>", html);
         Assert.DoesNotContain("divmenuhtml", html);
     }
+
+    [Fact]
+    public async Task CategoryMenu_MarksOnlyTheCurrentEntryAndItsAncestors()
+    {
+        Settings(21, ("UseMenuContextSetting", "true"));
+        string root = "a0000000-0000-0000-0000-000000000022", second = "b0000000-0000-0000-0000-000000000022";
+        Site.Entry(root, 21, "Root", "/root", Site.Root, 1);
+        Site.Entry("b0000000-0000-0000-0000-000000000021", 21, "First", "/Default.aspx?pageid=1&mid=21", root, 1);
+        Site.Entry(second, 21, "Second", "/second", root, 2);
+        Site.Entry("c0000000-0000-0000-0000-000000000021", 21, "Leaf1", "/Default.aspx?pageid=2&mid=21", second, 1);
+        Site.Entry("c0000000-0000-0000-0000-000000000022", 21, "Leaf2", "/leaf2", second, 2);
+
+        string levelTwo = await new Site().Get("/Default.aspx?pageid=1&mid=21");
+        string levelThree = await new Site().Get("/Default.aspx?pageid=2&mid=21");
+
+        Assert.Equal(new[] { "Root", "First" }, Current(levelTwo));
+        Assert.Equal(new[] { "Root", "Second", "Leaf1" }, Current(levelThree));
+    }
+
+    /// <summary>The names of the category menu's entries marked current.</summary>
+    static string[] Current(string html) =>
+        Regex.Matches(html, "class='current'><span class='l'></span><span [^>]*>([^<]*)<").Select(m => m.Groups[1].Value).ToArray();
 
     [Fact]
     public async Task EditLink_IsShownToEditorsOnly()
@@ -161,5 +182,104 @@ public class MenuHTMLTests
 
         Assert.Equal("0", Site.Sql("SELECT COUNT(*) FROM tbl_MenuHTML WHERE ModuleID = 80"));
         Assert.Equal("1", Site.Sql("SELECT COUNT(*) FROM tbl_MenuHTML WHERE ModuleID = 81"));
+    }
+
+    [Fact]
+    public async Task HiddenEntry_IsLeftOutForAnonymousVisitors_AndShownWhenSignedIn()
+    {
+        var editor = await Editor();
+        await editor.AddEntry(90, "Public A", "/a", 1);
+        await editor.AddEntry(90, "Members", "/members", 2, hide: true);
+        await editor.AddEntry(90, "Public C", "/c", 3);
+
+        string anonymous = await new Site().Get(Site.ModulePage(90));
+        Assert.DoesNotContain("Members", anonymous);
+        Assert.Contains("<li class='item1'><a href='/c'", anonymous);
+        Assert.Contains("<li class='item1'><a href='/members'", await editor.Get(Site.ModulePage(90)));
+    }
+
+    [Fact]
+    public async Task ParentPicker_ListsTheTree_AndEditsOrDeletesTheSelectedEntry()
+    {
+        Settings(100, ("UseMenuContextSetting", "true"));
+        var editor = await Editor();
+        await editor.AddEntry(100, "RootB", "/rb", 2);
+        await editor.AddEntry(100, "RootA", "/ra", 1);
+        await editor.AddEntry(100, "Child", "/child", 1, parent: Site.GuidOf(100, "RootA"));
+        await editor.AddEntry(100, "Leaf", "/leaf", 1, parent: Site.GuidOf(100, "Child"));
+
+        string page = await editor.Get(Site.Admin(100));
+        Assert.Equal(new[] { "Click To Choose a Parent Category", "RootA (1)", "---Child (1)", "------Leaf (1)", "RootB (2)" }, Options(page));
+
+        Assert.Equal(Site.Admin(100, Site.GuidOf(100, "Child")),
+            await editor.PostRedirect(Site.Admin(100), page, new() { ["lbCategoryParent"] = Site.GuidOf(100, "Child"), ["ibtnEdit.click"] = "" }));
+        await editor.PostRedirect(Site.Admin(100), page, new() { ["lbCategoryParent"] = Site.GuidOf(100, "Leaf"), ["mainContent$ibtnDelete.click"] = "" });
+        Assert.Equal("", Site.GuidOf(100, "Leaf"));
+    }
+
+    static string[] Options(string page) =>
+        Regex.Matches(page.Split("$lbCategoryParent\"")[1].Split("</select>")[0], "<option[^>]*>([^<]*)</option>").Select(m => m.Groups[1].Value).ToArray();
+
+    [Fact]
+    public async Task EditEntry_KeepsItsParent()
+    {
+        Settings(101, ("UseMenuContextSetting", "true"));
+        var editor = await Editor();
+        await editor.AddEntry(101, "Root", "/root", 1);
+        string root = Site.GuidOf(101, "Root");
+        await editor.AddEntry(101, "Child", "/child", 1, parent: root);
+        string url = Site.Admin(101, Site.GuidOf(101, "Child"));
+        string page = await editor.Get(url);
+
+        Assert.Equal(new[] { "Click To Choose a Parent Category", "Root (1)" }, Options(page));
+        await editor.PostRedirect(url, page, new() { ["txtName"] = "Renamed", ["btnSave"] = "Save" });
+        Assert.Equal(root, Site.Sql("SELECT ParentGuid FROM tbl_MenuHTML WHERE Name = 'Renamed'"));
+    }
+
+    /// <summary>A 64 x 48 PNG.</summary>
+    static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAEAAAAAwCAIAAAAuKetIAAAAQ0lEQVR42u3PQQkAAAgEsEty/aMYywp+hcEKLNO+FgEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQGBqwWJJzC16JUmhQAAAABJRU5ErkJggg==");
+
+    static Dictionary<string, string> NewEntry(string name) =>
+        new() { ["txtName"] = name, ["txtLink"] = "/" + name, ["txtOrder"] = "1", ["btnSave"] = "Save" };
+
+    [Fact]
+    public async Task Image_IsStoredInTwoSizes_ShownAsIcon_AndRemovedByItsDeleteButton()
+    {
+        Settings(110, ("UseIconSetting", "true"), ("UseMenuContextSetting", "false"));
+        var editor = await Editor();
+        await editor.PostRedirect(Site.Admin(110), await editor.Get(Site.Admin(110)), NewEntry("Pictured"), Png, "icon.png");
+
+        string image = Site.Sql("SELECT ImageUrl FROM tbl_MenuHTML WHERE ModuleID = 110"), folder = "/Data/MenuHTMLImages/";
+        Assert.Matches("^[0-9A-F]{32}\\.png$", image);
+        Assert.Equal(32, await PngWidth(editor, folder + image));
+        Assert.Equal(64, await PngWidth(editor, folder + image.Replace(".png", "_t.png")));
+        Assert.Contains($"<li class='item0'><img src='{folder}{image}' alt='' /><a href='/Pictured'", await new Site().Get(Site.ModulePage(110)));
+
+        string url = Site.Admin(110, Site.GuidOf(110, "Pictured"));
+        string page = await editor.Get(url);
+        Assert.Contains($"src=\"../..{folder}{image}\"", page);
+        await editor.Post(url, page, new() { ["btnDeleteImg.click"] = "" });
+
+        Assert.Equal($"|{Site.Root}", Site.Sql("SELECT ImageUrl, ParentGuid FROM tbl_MenuHTML WHERE ModuleID = 110"));
+        Assert.Equal(HttpStatusCode.NotFound, (await editor.Send(folder + image)).StatusCode);
+    }
+
+    static async Task<int> PngWidth(Site site, string path)
+    {
+        var response = await site.Send(path);
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        return System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian((await response.Content.ReadAsByteArrayAsync()).AsSpan(16));
+    }
+
+    [Fact]
+    public async Task Image_WithAWrongExtensionOrTooLarge_IsRefusedWithItsMessage_AndNothingIsSaved()
+    {
+        var editor = await Editor();
+        var wrong = await editor.Post(Site.Admin(111), await editor.Get(Site.Admin(111)), NewEntry("Notes"), Png, "notes.txt");
+        Assert.Contains("Invalid file extension.", await wrong.Content.ReadAsStringAsync());
+
+        var large = await editor.Post(Site.Admin(111), await editor.Get(Site.Admin(111)), NewEntry("Large"), new byte[600 * 1024], "large.png");
+        Assert.Contains("The file is too large.", await large.Content.ReadAsStringAsync());
+        Assert.Equal("0", Site.Sql("SELECT COUNT(*) FROM tbl_MenuHTML WHERE ModuleID = 111"));
     }
 }

@@ -34,14 +34,27 @@ public class Site
     }
 
     /// <summary>
-    /// Posts page back to path with its hidden fields. A field's key is a control's ID (the name
-    /// ending in "$ID") or a full name after "@", followed by ".click" for an image button.
+    /// Posts page back to path with what a browser sends of it: hidden and text fields, checked
+    /// boxes and selected options. A field's key is a control's ID (the name ending in "$ID") or a
+    /// full name after "@", followed by ".click" for an image button; a null value leaves it out.
     /// </summary>
     public async Task<HttpResponseMessage> Post(string path, string page, Dictionary<string, string> fields, byte[] file = null, string fileName = null)
     {
         var values = new Dictionary<string, string>();
-        foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-            values[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+        foreach (Match input in Regex.Matches(page, "<input [^>]*>"))
+        {
+            string type = Attribute(input.Value, "type"), name = Attribute(input.Value, "name");
+            if (name != null && (type is "hidden" or "text" || type == "checkbox" && input.Value.Contains("checked=")))
+                values[name] = Attribute(input.Value, "value") ?? "on";
+        }
+        foreach (Match select in Regex.Matches(page, "<select [^>]*name=\"([^\"]*)\"[^>]*>([\\s\\S]*?)</select>"))
+        {
+            Match option = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+            if (!option.Success && !select.Value.Contains("size="))
+                option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
+            if (option.Success)
+                values[select.Groups[1].Value] = WebUtility.HtmlDecode(option.Groups[1].Value);
+        }
         foreach (var (key, value) in fields)
         {
             if (key.EndsWith(".click"))
@@ -49,14 +62,13 @@ public class Site
                 string name = key.StartsWith('@') ? key[1..^6] : Name(page, key[..^6]);
                 values[name + ".x"] = values[name + ".y"] = "1";
             }
-            else if (key.StartsWith('@'))
-                values[key[1..]] = value;
             else
-                values[Name(page, key)] = value;
+                values[key.StartsWith('@') ? key[1..] : Name(page, key)] = value;
         }
         var form = new MultipartFormDataContent();
         foreach (var (name, value) in values)
-            form.Add(new StringContent(value), name);
+            if (value != null)
+                form.Add(new StringContent(value), name);
         if (file != null)
             form.Add(new ByteArrayContent(file), Name(page, "fuImageUrl"), fileName);
         return await client.PostAsync(path, form);
@@ -69,6 +81,9 @@ public class Site
         Assert.Equal(HttpStatusCode.Found, response.StatusCode);
         return response.Headers.Location.OriginalString;
     }
+
+    static string Attribute(string tag, string name) =>
+        Regex.Match(tag, " " + name + "=\"([^\"]*)\"") is { Success: true } m ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
 
     public static string Name(string page, string id) =>
         Regex.Match(page, "name=\"([^\"]*\\$" + Regex.Escape(id) + ")\"").Groups[1].Value is { Length: > 0 } name
@@ -107,6 +122,10 @@ public class Site
         Assert.Equal(0, process.ExitCode);
         return output.Trim();
     }
+
+    /// <summary>Writes an entry straight into the database.</summary>
+    public static void Entry(string guid, int mid, string name, string link, string parent, int order) =>
+        Sql($"INSERT INTO tbl_MenuHTML VALUES ('{guid}', {mid}, '{name}', '{link}', '_self', '{parent}', {order}, '', 0, '2026-01-01')");
 
     public static string GuidOf(int mid, string name) =>
         Sql($"SELECT Guid FROM tbl_MenuHTML WHERE ModuleID = {mid} AND Name = '{name}'");

@@ -50,7 +50,7 @@
                         <ContentTemplate>
                             <div id="divImage" runat="server" visible="false">
                                 <asp:Image ID="imgView" runat="server" AlternateText="" />
-                                <asp:ImageButton ID="btnDeleteImg" runat="server" AlternateText="<%$ Resources:MenuHTMLResource, ButtonDelete %>" CausesValidation="false" />
+                                <asp:ImageButton ID="btnDeleteImg" runat="server" ImageUrl="~/Data/SiteImages/delete.gif" AlternateText="<%$ Resources:MenuHTMLResource, ButtonDelete %>" CausesValidation="false" />
                             </div>
                         </ContentTemplate>
                     </asp:UpdatePanel>

@@ -182,8 +182,16 @@ namespace ud_MenuHTML
             gvItems.DataBind();
         }
 
+        /// <summary>
+        /// Selects the edited entry's parent, so that saving keeps it.
+        /// </summary>
         private void BindParent()
         {
+            ListItem parent = item == null ? null : lbCategoryParent.Items.FindByValue(item.ParentGuid.ToString());
+            if (parent != null)
+            {
+                lbCategoryParent.SelectedValue = parent.Value;
+            }
         }
 
         /// <summary>
@@ -251,11 +259,17 @@ namespace ud_MenuHTML
 
         /// <summary>
         /// Creates or updates one entry from the form. Nothing is written when no parent is
-        /// selected. Either way the page redirects without an item id.
+        /// selected. Either way the page redirects without an item id, unless the image upload is
+        /// refused.
         /// </summary>
         private void Save()
         {
             string fileName = string.Empty;
+            // A refused upload leaves the page showing its message, and nothing is saved.
+            if (!SaveImageUrl(out fileName))
+            {
+                return;
+            }
             string parenguid = lbCategoryParent.SelectedValue;
             if (!string.IsNullOrEmpty(parenguid))
             {
@@ -265,6 +279,7 @@ namespace ud_MenuHTML
                 it.Name = txtName.Text;
                 it.Link = txtLink.Text;
                 it.Target = ddlTarget.SelectedValue;
+                it.HideUnauthenticate = chkHide.Checked;
                 // Throws FormatException if the posted value is not a GUID string.
                 it.ParentGuid = new Guid(parenguid);
                 int intr = 0;
@@ -430,7 +445,7 @@ namespace ud_MenuHTML
 
                     // The old files are removed only after the new ones are written, so a failed
                     // upload keeps the previous image.
-                    if (!item.ImageUrl.Equals(string.Empty))
+                    if (item != null && !item.ImageUrl.Equals(string.Empty))
                     {
                         DeleteImageFromServer();
                     }
@@ -609,6 +624,7 @@ namespace ud_MenuHTML
         /// </summary>
         private void LoadPanels()
         {
+            moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
             Hashtable settings = ModuleSettings.GetModuleSettings(moduleId);
             config = new MenuHTMLConfiguration(settings);
             bool ShowLeftColumnAdmin = ConfigHelper.GetBoolProperty("ShowLeftColumnAdmin", false);
@@ -622,7 +638,7 @@ namespace ud_MenuHTML
 
         /// <summary>
         /// Removes the image files and clears the stored image by writing the row back with an
-        /// empty image URL. The row's parent is written as Guid.Empty.
+        /// empty image URL. The row keeps its parent.
         /// </summary>
         void btnDeleteImg_Click(object sender, ImageClickEventArgs e)
         {
@@ -633,7 +649,7 @@ namespace ud_MenuHTML
             DeleteImageFromServer();
             divImage.Visible = false;
             // int.Parse throws if the order box is not a whole number.
-            repository.Update(itemGuid, txtName.Text, txtLink.Text, ddlTarget.SelectedValue, int.Parse(txtOrder.Text), Guid.Empty, string.Empty, item.HideUnauthenticate);
+            repository.Update(itemGuid, txtName.Text, txtLink.Text, ddlTarget.SelectedValue, int.Parse(txtOrder.Text), item.ParentGuid, string.Empty, item.HideUnauthenticate);
         }
     }
 }

@@ -272,9 +272,9 @@ namespace ud_MenuHTML
                 {
                     iscurrent = true;
                 }
-                // iscurrent is shared across the loop. Once one sibling matches, every later
-                // sibling in this list is also given class='current'.
-                _current = iscurrent ? " class='current'" : _current;
+                // A matching leaf beneath marks this entry current too; iscurrent, shared across
+                // the loop, only tells the root.
+                _current = isthirdcurrent ? " class='current'" : _current;
 
                 cullevel2categoryStucture.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Link) + "' " + _current + @"><span class='l'></span><span class='m' rel='" + itemguid + @"' >" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Name) + @"</span><span class='r'></span></a>" + rootnodestring);
 
@@ -311,10 +311,6 @@ namespace ud_MenuHTML
                 }
                 else
                      _current = "";
-                
-                // As at level two, after the first match every following leaf also gets
-                // class='current'.
-                _current = iscurrent ? " class='current'" : _current;
                 
                 stb.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[m].Link) + @"'"+_current+@"><span class='l'></span><span class='m' rel='" + System.Web.HttpUtility.HtmlEncode(Parenguid) + @"'>" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[m].Name) + @"</span><span class='r'></span></a>");
 
