@@ -43,10 +43,13 @@ public class MenuHTMLTests
         Settings(11, ("UseArtisteerSetting", "false"));
         await (await Editor()).AddEntry(11, "Only", "/only", 1);
 
-        string html = await new Site().Get(Site.ModulePage(11));
+        var visitor = new Site();
+        string html = await visitor.Get(Site.ModulePage(11));
 
         Assert.Contains("<ul id='11' class='menuhtml'><li class='item0'><a href='/only' target='_self' >", html);
         Assert.DoesNotContain("art-nav", html);
+        var postBack = await visitor.Post(Site.ModulePage(11), html, new());
+        Assert.Contains("<li class='item0'><a href='/only'", await postBack.Content.ReadAsStringAsync());
     }
 
     [Fact]

@@ -91,10 +91,11 @@ namespace ud_MenuHTML
             this.Page.EnableViewState = true;
             LoadSettings();
             // All three checks must pass. Any failure schedules a redirect to the access-denied
-            // page.
+            // page and ends the request, so no posted-back event runs.
             if (!UserCanEditPage() || !UserCanViewPage() || (!UserCanEditModule(moduleId)))
             {
                 WebUtils.SetupRedirect(this, SiteRoot + "/AccessDenied.aspx");
+                Response.End();
             }
 
             this.PopulateLabels();

@@ -72,18 +72,14 @@ namespace ud_MenuHTML
         #region Event Handlers
 
         /// <summary>
-        /// Settings and labels are applied on every request because view state is off, but the menu
-        /// markup is built only on the first GET.
+        /// Settings, labels and the menu markup are applied on every request because view state is
+        /// off.
         /// </summary>
         protected virtual void Page_Load(Object sender, EventArgs e)
         {
             this.LoadSettings();
             PopulateLabels();
-
-            if (!IsPostBack)
-            {
-                PopulateControls();
-            }
+            PopulateControls();
         }
 
         #endregion
