@@ -109,8 +109,7 @@ namespace ud_MenuHTML
         /// </summary>
         private void BindMenuHTML()
         {
-            DBMenuHTML db = new DBMenuHTML();
-            List<tbl_MenuHTML> items = db.GetAll(this.ModuleId);
+            List<tbl_MenuHTML> items = repository.GetAll(this.ModuleId);
             StringBuilder sb = new StringBuilder();
             int i;
             // The Artisteer wrapper opens an outer div here, and the matching close tag is
@@ -183,17 +182,15 @@ namespace ud_MenuHTML
         }
 
         /// <summary>
-        /// Builds the first level, and each root's subtree comes from PopulateChildNode. The
-        /// ListBox created here is never used.
+        /// Builds the first level, and each root's subtree comes from PopulateChildNode.
         /// </summary>
         private string PopulateRootCategories()
         {
-            System.Web.UI.WebControls.ListBox _cboFilterBy = new System.Web.UI.WebControls.ListBox();
-            StringBuilder cusultNavStructue = new StringBuilder();
+            StringBuilder navStructure = new StringBuilder();
             
-            cusultNavStructue.Append("<div id='top-navigation-menu' class='subMenu clearfix'>");
-            cusultNavStructue.Append("<div id='sublevel1' class='sublevel1' >");
-            cusultNavStructue.Append("<ul class='menu'>");
+            navStructure.Append("<div id='top-navigation-menu' class='subMenu clearfix'>");
+            navStructure.Append("<div id='sublevel1' class='sublevel1' >");
+            navStructure.Append("<ul class='menu'>");
 
             var rootnodeList = repository.GeteStoreRootCategoriesByModuleID(base.ModuleId, ParenGuid);
             for (int i = 0; i < rootnodeList.Count; i++)
@@ -204,12 +201,12 @@ namespace ud_MenuHTML
                 if (i % 2 == 0)
                     classodd = "event ";
 
-                cusultNavStructue.Append("<li class='" + classodd + "menu-item'>");
+                navStructure.Append("<li class='" + classodd + "menu-item'>");
 
                 bool iscurrent = false;
                 // The child markup is built first because its out flag decides whether this root
                 // is marked current.
-                string childrootnodestring = PopulateChildNode(rootnodeList[i].Guid, i, out iscurrent);
+                string childNodeString = PopulateChildNode(rootnodeList[i].Guid, i, out iscurrent);
                 string _current = rootnodeList[i].Link == Request.RawUrl ? " class='current'" : "";
                 // A current page anywhere beneath a root marks that root current, even when its
                 // own link does not match.
@@ -217,18 +214,18 @@ namespace ud_MenuHTML
 
                 // The rel attribute carries the root Guid, which is a formatted Guid, so it is
                 // written without encoding.
-                cusultNavStructue.Append(@"<a href='" + System.Web.HttpUtility.HtmlEncode(rootnodeList[i].Link) + @"' " + _current + @"><span class='l'></span><span rel='" + rootnodeList[i].Guid + @"' class='m'>" + System.Web.HttpUtility.HtmlEncode(rootnodeList[i].Name) + @"</span><span class='r'></span></a>");
+                navStructure.Append(@"<a href='" + System.Web.HttpUtility.HtmlEncode(rootnodeList[i].Link) + @"' " + _current + @"><span class='l'></span><span rel='" + rootnodeList[i].Guid + @"' class='m'>" + System.Web.HttpUtility.HtmlEncode(rootnodeList[i].Name) + @"</span><span class='r'></span></a>");
                 
-                cusultNavStructue.Append(childrootnodestring);
+                navStructure.Append(childNodeString);
 
-                cusultNavStructue.Append("</li>");
+                navStructure.Append("</li>");
 
             }
-            cusultNavStructue.Append("<div class='cleared'></div>");
-            cusultNavStructue.Append("</ul></div>");
-            cusultNavStructue.Append("</div>");
+            navStructure.Append("<div class='cleared'></div>");
+            navStructure.Append("</ul></div>");
+            navStructure.Append("</div>");
 
-            return cusultNavStructue.ToString();
+            return navStructure.ToString();
         }
         /// <summary>
         /// Renders level two under itemguid. iscurrent reports to the caller whether any level-two
@@ -238,7 +235,7 @@ namespace ud_MenuHTML
         private string PopulateChildNode(Guid itemguid, int number,out bool iscurrent)
         {
             iscurrent = false; // flag if one of the childs or leaf nodes is the current page
-            StringBuilder cullevel2categoryStucture = new StringBuilder();
+            StringBuilder level2CategoryStructure = new StringBuilder();
 
             var secondlevelCategoryList = repository.GeteStoreChildCategoryByCatID(itemguid);
 
@@ -247,10 +244,10 @@ namespace ud_MenuHTML
             {
                 return "";
             }
-            cullevel2categoryStucture.Append("<ul class='sub-menu sub-menu-level2 clearfix'>");
+            level2CategoryStructure.Append("<ul class='sub-menu sub-menu-level2 clearfix'>");
             for (int j = 0; j < secondlevelCategoryList.Count; j++)
             {
-                cullevel2categoryStucture.Append("<li>");
+                level2CategoryStructure.Append("<li>");
 
                 string _current;
                 // The match is an exact string comparison with Request.RawUrl, which includes the
@@ -263,7 +260,7 @@ namespace ud_MenuHTML
                     _current="";
 
                 bool isthirdcurrent = false;
-                string rootnodestring = PopulateLevel3ChildNode(secondlevelCategoryList[j].Guid, itemguid.ToString(),out isthirdcurrent);
+                string level3NodeString = PopulateLevel3ChildNode(secondlevelCategoryList[j].Guid, itemguid.ToString(),out isthirdcurrent);
                 if (isthirdcurrent)
                 {
                     iscurrent = true;
@@ -272,35 +269,35 @@ namespace ud_MenuHTML
                 // the loop, only tells the root.
                 _current = isthirdcurrent ? " class='current'" : _current;
 
-                cullevel2categoryStucture.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Link) + "' " + _current + @"><span class='l'></span><span class='m' rel='" + itemguid + @"' >" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Name) + @"</span><span class='r'></span></a>" + rootnodestring);
+                level2CategoryStructure.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Link) + "' " + _current + @"><span class='l'></span><span class='m' rel='" + itemguid + @"' >" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[j].Name) + @"</span><span class='r'></span></a>" + level3NodeString);
 
-                cullevel2categoryStucture.Append("</li>");
+                level2CategoryStructure.Append("</li>");
             }
-            cullevel2categoryStucture.Append("</ul>");
+            level2CategoryStructure.Append("</ul>");
 
-            return cullevel2categoryStucture.ToString();
+            return level2CategoryStructure.ToString();
         }
 
         /// <summary>
-        /// Renders level three under childGuid, with Parenguid written into each rel. iscurrent
+        /// Renders level three under childGuid, with parentGuid written into each rel. iscurrent
         /// tells the level-two caller that a leaf matched.
         /// </summary>
-        private string PopulateLevel3ChildNode(Guid childGuid,string Parenguid,out bool iscurrent)
+        private string PopulateLevel3ChildNode(Guid childGuid,string parentGuid,out bool iscurrent)
         {
             iscurrent = false; // level three node flag - pass to parent that this is the current node
-            var secondlevelCategoryList = repository.GeteStoreChildCategoryByCatID(childGuid);
-            if (secondlevelCategoryList.Count <= 0)
+            var thirdLevelCategoryList = repository.GeteStoreChildCategoryByCatID(childGuid);
+            if (thirdLevelCategoryList.Count <= 0)
                 return string.Empty;
 
             StringBuilder stb = new StringBuilder();
             stb.Append("<ul class='sub-menu2'>");
-            for (int m = 0; m < secondlevelCategoryList.Count; m++)
+            for (int m = 0; m < thirdLevelCategoryList.Count; m++)
             {
                 stb.Append("<li>");
 
                 string _current;
 
-                if (secondlevelCategoryList[m].Link == Request.RawUrl)
+                if (thirdLevelCategoryList[m].Link == Request.RawUrl)
                 {
                     _current = @" class='current'";
                     iscurrent = true; // pass this to parent node the flag for current
@@ -308,7 +305,7 @@ namespace ud_MenuHTML
                 else
                      _current = "";
                 
-                stb.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[m].Link) + @"'"+_current+@"><span class='l'></span><span class='m' rel='" + System.Web.HttpUtility.HtmlEncode(Parenguid) + @"'>" + System.Web.HttpUtility.HtmlEncode(secondlevelCategoryList[m].Name) + @"</span><span class='r'></span></a>");
+                stb.Append(@"<a class='clearfix' href='" + System.Web.HttpUtility.HtmlEncode(thirdLevelCategoryList[m].Link) + @"'"+_current+@"><span class='l'></span><span class='m' rel='" + System.Web.HttpUtility.HtmlEncode(parentGuid) + @"'>" + System.Web.HttpUtility.HtmlEncode(thirdLevelCategoryList[m].Name) + @"</span><span class='r'></span></a>");
 
                 stb.Append("</li>");
 
@@ -350,8 +347,7 @@ namespace ud_MenuHTML
             // is appended after a space, so it sits alongside the existing classes.
             if (!config.CustomCssClass.Equals(string.Empty))
             {
-                System.Web.UI.WebControls.WebControl ctl = (System.Web.UI.WebControls.WebControl)pnlContainer;
-                ctl.CssClass += " " + config.CustomCssClass;
+                pnlContainer.CssClass += " " + config.CustomCssClass;
             }
         }
 
