@@ -125,13 +125,11 @@ namespace ud_MenuHTML
         {
             if (!Page.IsPostBack)
             {
-                ListItemCollection li;
                 ListItemCollection lic = new ListItemCollection();
 
                 lic.Add(new ListItem("Self", "_self"));
                 lic.Add(new ListItem("New", "_blank"));
-                li = lic;
-                ddlTarget.DataSource = li;
+                ddlTarget.DataSource = lic;
                 ddlTarget.DataTextField = "Text";
                 ddlTarget.DataValueField = "Value";
                 ddlTarget.DataBind();
@@ -178,8 +176,8 @@ namespace ud_MenuHTML
         {
             List<tbl_MenuHTML> li = repository.GetAll(moduleId);
             gvItems.DataSource = li;
-            // Paging is switched on only when there are more than 10 entries.
-            gvItems.AllowPaging = (li.Count > 10);
+            // Paging is switched on only when there are more entries than fit on one page.
+            gvItems.AllowPaging = (li.Count > gvItems.PageSize);
             gvItems.DataBind();
         }
 
@@ -275,7 +273,7 @@ namespace ud_MenuHTML
             if (!string.IsNullOrEmpty(parenguid))
             {
                 tbl_MenuHTML it = new tbl_MenuHTML();
-                it.ImageUrl = !(fileName.Equals(string.Empty)) ? fileName : string.Empty;
+                it.ImageUrl = fileName;
                 it.ModuleID = moduleId;
                 it.Name = txtName.Text;
                 it.Link = txtLink.Text;
@@ -283,10 +281,10 @@ namespace ud_MenuHTML
                 it.HideUnauthenticate = chkHide.Checked;
                 // Throws FormatException if the posted value is not a GUID string.
                 it.ParentGuid = new Guid(parenguid);
-                int intr = 0;
-                // A non-numeric order leaves intr at 0, so the entry sorts with order 0.
-                int.TryParse(txtOrder.Text, out intr);
-                it.SortOrder = intr;
+                int sortOrder = 0;
+                // A non-numeric order leaves sortOrder at 0, so the entry sorts with order 0.
+                int.TryParse(txtOrder.Text, out sortOrder);
+                it.SortOrder = sortOrder;
                 it.LastModified = DateTime.Now;
                 // ParenGuid here means the page was opened without "itemid", so a fresh Guid is
                 // assigned and a new row is created.
@@ -389,7 +387,7 @@ namespace ud_MenuHTML
                     string FolderPath = Server.MapPath("~/" + ConfigurationManager.AppSettings["ArticleImagesFolder"]);
                     // A 32-character upper-case hex name without dashes, so uploads never collide
                     // with existing files.
-                    string Guidss = System.Guid.NewGuid().ToString().Replace("-", "").ToUpper();
+                    string imageName = System.Guid.NewGuid().ToString().Replace("-", "").ToUpper();
 
                     System.Drawing.Image image = System.Drawing.Image.FromStream(fuImageUrl.PostedFile.InputStream);
                     try
@@ -404,7 +402,7 @@ namespace ud_MenuHTML
 
                         // The first pass uses the main size limits and writes the "_t" file.
                         Utilities.ResizeImage(ref iWidth, ref iHeight, iMaxWidth, iMaxHeight, image.Width, image.Height);
-                        fileName = FolderPath + Guidss + "_t" + extension;
+                        fileName = FolderPath + imageName + "_t" + extension;
                         // A height of 0 from ResizeImage means no resized size was produced, so
                         // the posted bytes are saved unchanged.
                         if (iHeight != 0)
@@ -422,7 +420,7 @@ namespace ud_MenuHTML
                         // The second pass uses the thumbnail limits and writes the file without
                         // the suffix. iWidth and iHeight are overwritten, not accumulated.
                         Utilities.ResizeImage(ref iWidth, ref iHeight, iMaxThumbnailWidth, iMaxThumbnailHeight, image.Width, image.Height);
-                        fileName = FolderPath + Guidss + extension;
+                        fileName = FolderPath + imageName + extension;
                         if (iHeight != 0)
                         {
                             using (Bitmap b = new Bitmap(image, iWidth, iHeight))
@@ -442,7 +440,7 @@ namespace ud_MenuHTML
 
                     // Only the name is kept, with the folder stripped, to match what BindEdit and
                     // DeleteImageFromServer prefix.
-                    fileName = Guidss + extension;
+                    fileName = imageName + extension;
 
                     // The old files are removed only after the new ones are written, so a failed
                     // upload keeps the previous image.
@@ -530,16 +528,16 @@ namespace ud_MenuHTML
                 {
                     continue;
                 }
-                string temp = string.Empty;
+                string indent = string.Empty;
                 // Peels the leading indent off three characters at a time, so a "---" prefix is
                 // assumed to come in whole groups of three. The text is then rebuilt unchanged and
-                // temp becomes the prefix for the children.
+                // indent becomes the prefix for the children.
                 while (root.Items[index].Text.StartsWith("-"))
                 {
-                    temp += root.Items[index].Text.Substring(0, 3);
+                    indent += root.Items[index].Text.Substring(0, 3);
                     root.Items[index].Text = root.Items[index].Text.Remove(0, 3);
                 }
-                root.Items[index].Text = temp + root.Items[index].Text;
+                root.Items[index].Text = indent + root.Items[index].Text;
                 // offset keeps siblings in repository order below the parent rather than reversing
                 // them.
                 int offset = 1;
@@ -549,7 +547,7 @@ namespace ud_MenuHTML
                     if (category.Guid.Equals(itemGuid)) continue;
 
                     ListItem item = new ListItem();
-                    item.Text = temp + "---" + category.Name + " (" + category.SortOrder + ")";
+                    item.Text = indent + "---" + category.Name + " (" + category.SortOrder + ")";
                     item.Value = category.Guid.ToString();
                     root.Items.Insert(root.Items.IndexOf(root.Items[index]) + offset, item);
                     offset++;
