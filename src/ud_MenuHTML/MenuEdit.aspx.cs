@@ -80,7 +80,7 @@ namespace ud_MenuHTML
         /// Sentinel used in three ways. It marks "no parent" in the parent list, it is the key for
         /// fetching root entries, and it is the default item id that means "create new" in Save.
         /// </summary>
-        private Guid ParenGuid = new Guid("9774816E-46DF-4506-91A3-8986D7BFD497");
+        private Guid RootParentGuid = new Guid("9774816E-46DF-4506-91A3-8986D7BFD497");
 
         /// <summary>
         /// Wired up in OnPreInit rather than by AutoEventWireup. Settings load before the
@@ -113,8 +113,8 @@ namespace ud_MenuHTML
         {
             PopulateRootCategories(lbCategoryParent);
 
-            lbCategoryParent.Items.Insert(0, new ListItem(Resources.MenuHTMLResource.ParentCategoryChoose, ParenGuid.ToString()));
-            lbCategoryParent.SelectedValue = ParenGuid.ToString();
+            lbCategoryParent.Items.Insert(0, new ListItem(Resources.MenuHTMLResource.ParentCategoryChoose, RootParentGuid.ToString()));
+            lbCategoryParent.SelectedValue = RootParentGuid.ToString();
             BindParent();
             BindTarget();
             BindData();
@@ -194,14 +194,14 @@ namespace ud_MenuHTML
         }
 
         /// <summary>
-        /// Without an "itemid" the id falls back to ParenGuid, not Guid.Empty, and Save treats that
+        /// Without an "itemid" the id falls back to RootParentGuid, not Guid.Empty, and Save treats that
         /// value as "new entry".
         /// </summary>
         private void LoadSettings()
         {
             pageId = WebUtils.ParseInt32FromQueryString("pageid", pageId);
             moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
-            itemGuid = WebUtils.ParseGuidFromQueryString("itemid", ParenGuid);
+            itemGuid = WebUtils.ParseGuidFromQueryString("itemid", RootParentGuid);
             mp1.CssClass += config.CustomCssClass;
             item = repository.GetOne(itemGuid);
         }
@@ -286,9 +286,9 @@ namespace ud_MenuHTML
                 int.TryParse(txtOrder.Text, out sortOrder);
                 it.SortOrder = sortOrder;
                 it.LastModified = DateTime.Now;
-                // ParenGuid here means the page was opened without "itemid", so a fresh Guid is
+                // RootParentGuid here means the page was opened without "itemid", so a fresh Guid is
                 // assigned and a new row is created.
-                if (itemGuid.Equals(ParenGuid))
+                if (itemGuid.Equals(RootParentGuid))
                 {
                     it.Guid = Guid.NewGuid();
                     repository.Create(it);
@@ -494,8 +494,8 @@ namespace ud_MenuHTML
         /// </summary>
         private void PopulateRootCategories(ListBox root)
         {
-            // Root entries are those whose parent is ParenGuid within this module.
-            List<tbl_MenuHTML> li = repository.GeteStoreRootCategoriesByModuleID(moduleId, ParenGuid);
+            // Root entries are those whose parent is RootParentGuid within this module.
+            List<tbl_MenuHTML> li = repository.GeteStoreRootCategoriesByModuleID(moduleId, RootParentGuid);
 
             foreach (tbl_MenuHTML category in li)
             {
@@ -594,7 +594,7 @@ namespace ud_MenuHTML
         /// </summary>
         void ibtnDelete_Click(object sender, ImageClickEventArgs e)
         {
-            if (lbCategoryParent.SelectedIndex > -1 && lbCategoryParent.SelectedValue != ParenGuid.ToString())
+            if (lbCategoryParent.SelectedIndex > -1 && lbCategoryParent.SelectedValue != RootParentGuid.ToString())
             {
                 repository.Delete(new Guid(lbCategoryParent.SelectedValue));
                 Refresh(string.Empty);
@@ -607,7 +607,7 @@ namespace ud_MenuHTML
         /// </summary>
         void ibtnEdit_Click(object sender, ImageClickEventArgs e)
         {
-            if (lbCategoryParent.SelectedIndex > -1 && lbCategoryParent.SelectedValue != ParenGuid.ToString())
+            if (lbCategoryParent.SelectedIndex > -1 && lbCategoryParent.SelectedValue != RootParentGuid.ToString())
             {
                 Refresh("&itemid=" + lbCategoryParent.SelectedValue);
             }

@@ -46,7 +46,7 @@ namespace ud_MenuHTML
         /// Fixed parent key passed with the module id to select the root categories; all modules
         /// share the same value.
         /// </summary>
-        private System.Guid ParenGuid = new System.Guid("9774816E-46DF-4506-91A3-8986D7BFD497");
+        private System.Guid RootParentGuid = new System.Guid("9774816E-46DF-4506-91A3-8986D7BFD497");
         private readonly DBMenuHTML repository = new DBMenuHTML();
         #endregion
 
@@ -192,7 +192,7 @@ namespace ud_MenuHTML
             navStructure.Append("<div id='sublevel1' class='sublevel1' >");
             navStructure.Append("<ul class='menu'>");
 
-            var rootnodeList = repository.GeteStoreRootCategoriesByModuleID(base.ModuleId, ParenGuid);
+            var rootnodeList = repository.GeteStoreRootCategoriesByModuleID(base.ModuleId, RootParentGuid);
             for (int i = 0; i < rootnodeList.Count; i++)
             {
                 string classodd = "odd ";
